@@ -77,6 +77,9 @@ public class MainUIManager : MonoBehaviour {
 			myPlayer.CharacterID = 0;
 		}
 
+		// Set Game Rule
+		CGate.Inst.CalculatePlusGate(gateNum, gateTimeLabel);
+
 		// Set Ninja, level
 		SetLevel();
 		// The sprite name is "ninjaBig" plus the saved character ID, so an atlas entry must exist
@@ -105,9 +108,6 @@ public class MainUIManager : MonoBehaviour {
 		else{
 			StartCoroutine(LateStart());
 		}
-		
-		// Set Game Rule
-		CGate.Inst.CalculatePlusGate(gateNum, gateTimeLabel);
 	}
 
 	IEnumerator LateStart(){

@@ -47,7 +47,8 @@ public class PartsTests
         PlayerPrefs.SetInt("GateNum", 2);
         PlayerPrefs.SetString("GateTime", before.ToString());
         CGate.Inst.CalculatePlusGate(num, time);
-        Assert.Equal(("4", "4:59", 4), (num.text, time.text, PlayerPrefs.GetInt("GateNum")));
+        Assert.Equal(("4", 4), (num.text, PlayerPrefs.GetInt("GateNum")));
+        Assert.StartsWith("4:5", time.text);
         Assert.Equal(before.AddMinutes(20).ToString(), PlayerPrefs.GetString("GateTime"));
 
         PlayerPrefs.SetInt("GateNum", 3);

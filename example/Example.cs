@@ -1,0 +1,156 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+// The example host: it does the Unity player's part and no more. It loads "Main" as the Android
+// player would, runs frames, turns typed commands into the clicks and key presses that NGUI and
+// Unity would deliver, and prints what the labels show after each command.
+public static class Example
+{
+    const float FrameTime = 1f / 60f;
+    const float CommandTime = 0.5f;
+    // The intro's fly-in animation; when it ends the scene's animation calls FinishNinjaJump.
+    const float FlyInTime = 4f;
+    static float flyTime;
+
+    public static void Main()
+    {
+        Start();
+        Console.WriteLine(Status());
+        string line;
+        while (!Host.quit && (line = Console.ReadLine()) != null && line.Trim() != "quit")
+        {
+            if (line.Trim().Length > 0) Console.WriteLine(Command(line.Trim()));
+        }
+        if (Host.quit) Console.WriteLine("The game quit.");
+    }
+
+    public static void Start()
+    {
+        Host.Reset();
+        Host.scenes["Main"] = Scenes.BuildMain;
+        Application.platform = RuntimePlatform.Android;
+        SceneManager.LoadScene("Main");
+        Run(0.1f);
+    }
+
+    // Frames until this much game time has passed.
+    public static void Run(float seconds)
+    {
+        for (float passed = 0f; passed < seconds; passed += Time.deltaTime)
+        {
+            Host.Frame(FrameTime);
+            if (Scene() == "Main")
+            {
+                MainUIManager ui = MainUIManager.Instance;
+                flyTime = ui.flyNinja.activeSelf ? flyTime + Time.deltaTime : 0f;
+                if (flyTime >= FlyInTime)
+                {
+                    ui.FinishNinjaJump();
+                    ui.ShowPlayButton();
+                }
+            }
+        }
+    }
+
+    public static string Command(string line)
+    {
+        string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        string said = Do(words);
+        return (said == null ? "" : said + "\n") + Status();
+    }
+
+    static string Do(string[] words)
+    {
+        if (words[0] == "wait")
+        {
+            Run(float.Parse(words[1], CultureInfo.InvariantCulture));
+            return null;
+        }
+        if (words[0] == "back")
+        {
+            Host.Press("escape");
+        }
+        else
+        {
+            string name = string.Join(" ", words);
+            if (!Buttons().TryGetValue(name, out var button)) return "unknown command: " + name;
+            if (button.go == null || !button.go.activeInHierarchy) return name + ": hidden";
+            if (!button.go.GetComponent<UIButton>().isEnabled) return name + ": disabled";
+            button.click();
+        }
+        Run(CommandTime);
+        return null;
+    }
+
+    static string Scene() { return SceneManager.GetActiveScene().name; }
+
+    // The buttons of the loaded scene: the object NGUI would click, and what its click calls.
+    static Dictionary<string, (GameObject go, Action click)> Buttons()
+    {
+        var buttons = new Dictionary<string, (GameObject go, Action click)>();
+        Popup popup = Host.Objects().Select(go => go.GetComponent<Popup>()).LastOrDefault(p => p != null);
+        if (popup != null)
+        {
+            buttons["ok"] = (popup.transform.FindChild("BtnOK").gameObject, popup.ClickOK);
+            buttons["cancel"] = (popup.transform.FindChild("BtnCancel").gameObject, popup.ClickCancel);
+        }
+        if (Scene() == "Main")
+        {
+            MainUIManager ui = MainUIManager.Instance;
+            buttons["left"] = (GameObject.Find("BtnLeft"), ui.ClickChangeLeft);
+            buttons["right"] = (GameObject.Find("BtnRight"), ui.ClickChangeRight);
+            buttons["get"] = (ui.btnGet, ui.ClickGetNinJa);
+            buttons["upgrade"] = (ui.btnUpgrade, ui.ClickUpgrade);
+            buttons["ninja"] = (GameObject.Find("BtnNinja"), ui.ClickNinja);
+            buttons["shop"] = (GameObject.Find("BtnCoinShop"), ui.ClickCoinShop);
+            buttons["close"] = (GameObject.Find("BtnClose"), ui.ClickClose);
+            buttons["ad"] = (GameObject.Find("BtnAd"), UnityAdsHelper.Instance.ShowRewardedAd);
+            buttons["play"] = (ui.btnPlay.gameObject, ui.ClickPlay);
+            for (int i = 0; i < 6; i++)
+            {
+                GameObject coin = ui.coinShop.transform.FindChild("Grid/Btn" + i).gameObject;
+                buttons["coin " + i] = (coin, () => ui.ClickCoin(coin));
+            }
+        }
+        return buttons;
+    }
+
+    // One line: the scene, what its labels show, the buttons shown ("(off)" when disabled) and the
+    // open popup's message.
+    public static string Status()
+    {
+        List<string> parts = new List<string> { Scene() };
+        if (Scene() == "Main")
+        {
+            MainUIManager ui = MainUIManager.Instance;
+            parts.Add("high " + ui.highScoreLabel.text);
+            parts.Add("coins " + ui.goldLabel.text);
+            parts.Add("tickets " + ui.gateNum.text + " " + ui.gateTimeLabel.text);
+            string ninja = "ninja " + PlayerPrefs.GetInt("CharacterID");
+            if (ui.btnGet.activeSelf) ninja += " locked, price " + ui.btnGet.transform.FindChild("Label").GetComponent<UILabel>().text;
+            else ninja += " level " + ui.levelLabel.text + " exp " + ui.levelCircle.fillAmount.ToString("0.00", CultureInfo.InvariantCulture);
+            if (ui.btnUpgrade.activeSelf) ninja += ", upgrade " + ui.btnUpgrade.transform.FindChild("Label").GetComponent<UILabel>().text;
+            parts.Add(ninja);
+            string curtain = "curtain " + ui.curtain.transform.localPosition.y.ToString("0", CultureInfo.InvariantCulture);
+            if (ui.ninjaInfo.activeInHierarchy) curtain += ", info " + string.Join(" ", Enumerable.Range(0, 4).Select(i => Text(ui.leftInfo, "Label" + i)));
+            if (ui.coinShop.activeInHierarchy) curtain += ", coin shop";
+            parts.Add(curtain);
+        }
+        parts.Add("buttons: " + string.Join(" ", Buttons().Where(b => b.Value.go != null && b.Value.go.activeInHierarchy)
+            .Select(b => b.Key.Replace(" ", "") + (b.Value.go.GetComponent<UIButton>().isEnabled ? "" : "(off)"))));
+        Popup popup = Host.Objects().Select(go => go.GetComponent<Popup>()).LastOrDefault(p => p != null);
+        parts.Add("popup: " + (popup == null ? "-" : Text(popup.transform, "Label")));
+        return string.Join(" | ", parts);
+    }
+
+    // A label's text as NGUI shows it, without its colour tags.
+    static string Text(Transform parent, string child)
+    {
+        return Regex.Replace(parent.FindChild(child).GetComponent<UILabel>().text, @"\[([0-9a-fA-F]{6}|-)\]", "");
+    }
+}
