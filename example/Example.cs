@@ -13,6 +13,8 @@ public static class Example
 {
     const float FrameTime = 1f / 60f;
     const float CommandTime = 0.5f;
+    // The gap between the keys of one line, as a player taps.
+    const float KeyGap = 0.1f;
     // The intro's fly-in animation; when it ends the scene's animation calls FinishNinjaJump.
     const float FlyInTime = 4f;
     static float flyTime;
@@ -33,6 +35,7 @@ public static class Example
     {
         Host.Reset();
         Host.scenes["Main"] = Scenes.BuildMain;
+        Host.scenes["InGame"] = Scenes.BuildInGame;
         Application.platform = RuntimePlatform.Android;
         SceneManager.LoadScene("Main");
         Run(0.1f);
@@ -54,6 +57,10 @@ public static class Example
                     ui.ShowPlayButton();
                 }
             }
+            else
+            {
+                HostPhysics.Step(Time.deltaTime);
+            }
         }
     }
 
@@ -69,6 +76,15 @@ public static class Example
         if (words[0] == "wait")
         {
             Run(float.Parse(words[1], CultureInfo.InvariantCulture));
+            return null;
+        }
+        if (Scene() == "InGame" && words[0].All(key => ".,/".Contains(key)))
+        {
+            foreach (char key in words[0])
+            {
+                Host.Press(key.ToString());
+                Run(KeyGap);
+            }
             return null;
         }
         if (words[0] == "back")
@@ -117,6 +133,16 @@ public static class Example
                 buttons["coin " + i] = (coin, () => ui.ClickCoin(coin));
             }
         }
+        else
+        {
+            // The game-over buttons are on the panel, on screen once it has dropped.
+            GameManager gm = GameManager.Instance;
+            UIPlayerControl control = GameObject.Find("UI Root").GetComponent<UIPlayerControl>();
+            bool shown = gm.topUI.transform.localPosition.y < -350;
+            buttons["replay"] = (shown ? gm.btnReplay.gameObject : null, control.PressBtnReplay);
+            buttons["home"] = (shown ? GameObject.Find("BtnHome") : null, control.PressBtnGomain);
+            buttons["upgrade"] = (shown ? gm.upgradeButton : null, gm.ClickUpgrade);
+        }
         return buttons;
     }
 
@@ -141,11 +167,42 @@ public static class Example
             if (ui.coinShop.activeInHierarchy) curtain += ", coin shop";
             parts.Add(curtain);
         }
+        else
+        {
+            GameManager gm = GameManager.Instance;
+            parts.Add("score " + gm.scoreLabel.text + " high " + gm.highScoreLabel.text);
+            parts.Add("coins " + gm.coinLabel.text + " run " + gm.getCoinLabel.text);
+            parts.Add("ring " + gm.timeCircle.fillAmount.ToString("0.00", CultureInfo.InvariantCulture) + " " + gm.gameState);
+            parts.Add("ahead " + Ahead());
+            if (gm.topUI.transform.localPosition.y < -350)
+            {
+                parts.Add("game over: level " + gm.levelLabel.text + " exp " + gm.currentExp.fillAmount.ToString("0.00", CultureInfo.InvariantCulture)
+                    + ", tickets " + gm.gateNum.text + " " + gm.gateTimeLabel.text);
+            }
+        }
         parts.Add("buttons: " + string.Join(" ", Buttons().Where(b => b.Value.go != null && b.Value.go.activeInHierarchy)
             .Select(b => b.Key.Replace(" ", "") + (b.Value.go.GetComponent<UIButton>().isEnabled ? "" : "(off)"))));
         Popup popup = Host.Objects().Select(go => go.GetComponent<Popup>()).LastOrDefault(p => p != null);
         parts.Add("popup: " + (popup == null ? "-" : Text(popup.transform, "Label")));
         return string.Join(" | ", parts);
+    }
+
+    // The next stairs above the ninja as the screen shows them: R or L for the side each one steps
+    // to, then $ for a coin on it and ! for an enemy.
+    public static string Ahead()
+    {
+        Vector3 at = GameObject.Find("Player").transform.position;
+        GameObject[] things = Host.Objects().Where(go => go.GetComponent<Coin>() != null
+            || (go.name.StartsWith("Enemy") && go.GetComponent<Collider>() != null && go.GetComponent<Collider>().enabled)).ToArray();
+        List<string> ahead = new List<string>();
+        foreach (Vector3 stair in Host.Objects().Where(go => go.transform.parent != null && go.transform.parent.gameObject.name == "stairs")
+            .Select(go => go.transform.position).Where(p => p.y > at.y + 0.5f).OrderBy(p => p.y).Take(8))
+        {
+            ahead.Add((stair.x > at.x ? "R" : "L") + string.Concat(things.Where(go => HostPhysics.Near(go.transform.position, stair))
+                .Select(go => go.GetComponent<Coin>() != null ? "$" : "!")));
+            at = stair;
+        }
+        return string.Join(" ", ahead);
     }
 
     // A label's text as NGUI shows it, without its colour tags.

@@ -1,3 +1,5 @@
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 
 // The scenes, built in code as Unity would load them from the editor's scene files: the objects,
@@ -50,18 +52,113 @@ public static class Scenes
         ui.coinShop = Child(ui.curtain, "CoinShop", false);
         GameObject grid = Child(ui.coinShop, "Grid");
         for (int i = 0; i < 6; i++) Button(grid, "Btn" + i);
-        ui.hookasee = Clip("hookasee");
-        ui.moveWhick = Clip("moveWhick");
-        ui.moveShook = Clip("moveShook");
-        ui.click = Clip("click");
-        ui.upgradeSfx = Clip("upgradeSfx");
+        Clips(ui);
+    }
+
+    public static void BuildInGame()
+    {
+        GameObject popup = Ads(PopupPrefab());
+        GameObject root = new GameObject("UI Root");
+        UIPlayerControl control = root.AddComponent<UIPlayerControl>();
+        GameManager gm = new GameObject("GameManager").AddComponent<GameManager>();
+        Clips(gm);
+        gm.UIRoot = root.transform;
+        gm.popupObj = popup;
+        gm.scoreLabel = Label(root, "Score", "0");
+        gm.highScoreLabel = Label(root, "HighScore", "0");
+        gm.coinLabel = Label(root, "Coin", "0");
+        gm.getCoinLabel = Label(root, "GetCoin", "0");
+        gm.timeCircle = Child(root, "TimeCircle").AddComponent<UISprite>();
+        gm.timeCircle.fillAmount = 0;
+        gm.timeTextSprite = Child(root, "TimeText").AddComponent<UISprite>();
+        gm.upPanel = Child(root, "UpPanel");
+        gm.coin2D = Host.Prefab("Coin2D");
+        gm.coin2D.AddComponent<UISprite>();
+        // The game-over panel waits above the screen until GameOverUI drops it.
+        gm.topUI = Child(root, "TopUI");
+        gm.levelLabel = Label(gm.topUI, "Level", "1");
+        gm.currentExp = Child(gm.topUI, "CurrentExp").AddComponent<UISprite>();
+        gm.upgradeButton = Button(gm.topUI, "BtnUpgrade");
+        gm.upgradeButton.SetActive(false);
+        GameObject gate = Child(gm.topUI, "Gate");
+        gm.gateNum = Label(gate, "GateNum", "5");
+        gm.gateTimeLabel = Label(gate, "GateTime", "MAX");
+        gm.btnReplay = Button(gm.topUI, "BtnReplay").GetComponent<UIButton>();
+        Button(gm.topUI, "BtnHome");
+
+        GameObject player = new GameObject("Player");
+        player.AddComponent<Rigidbody>();
+        player.AddComponent<BoxCollider>();
+        PlayerControl playerControl = player.AddComponent<PlayerControl>();
+        playerControl.Enemies = Enumerable.Range(0, 6).Select(i => new Material { name = "enemy" + i }).ToArray();
+        playerControl.bloods = Enumerable.Range(0, 4).Select(i => new Material { name = "blood" + i }).ToArray();
+        playerControl.bloodPrefab = Host.Prefab("Blood");
+        Child(playerControl.bloodPrefab, "BloodQuad").AddComponent<Renderer>();
+        Child(player, "Quad").AddComponent<Renderer>();
+        gm.mainCamera = Child(player, "Main Camera");
+        gm.mainCamera.AddComponent<Camera>();
+        gm.mainCamera.transform.localPosition = new Vector3(-1.5f, 3.5f, -15f);
+        gm.player = player;
+        control.playerTr = player.transform;
+
+        gm.stairPrefab = Stair(Host.Prefab("Stair"));
+        gm.stairs = new GameObject("stairs");
+        Stair(Child(gm.stairs, "Stair0"));
+        gm.enemyPrefab = Enemy("EnemyNormal");
+        gm.enemyGoldPrefab = Enemy("EnemyGold");
+        gm.coinPrefab = Host.Prefab("Coin");
+        gm.coinPrefab.AddComponent<Coin>();
+        gm.coinPrefab.AddComponent<BoxCollider>().isTrigger = true;
+
+        // Background pieces, 3 by 3, that wrap by 15 sideways and 18 up.
+        control.bgUnit = new GameObject("Background");
+        for (int i = 0; i < 9; i++)
+        {
+            GameObject piece = Child(control.bgUnit, "Bg" + i);
+            piece.transform.localPosition = new Vector3(5 * (i % 3 - 1), 6 * (i / 3 - 1), 5);
+            Child(piece, "Quad").AddComponent<BoxCollider>();
+        }
+        // The host's physics keeps the triggers around the ninja while it stands on a stair.
+        GameObject triggers = new GameObject("Triggers");
+        Zone<TriggerBottom>(triggers, new Vector3(0, -9, 0));
+        Zone<TriggerLeft>(triggers, new Vector3(-7.5f, 0, 0));
+        Zone<TriggerRight>(triggers, new Vector3(7.5f, 0, 0));
+    }
+
+    static GameObject Stair(GameObject stair)
+    {
+        GameObject cube = Child(stair, "Cube");
+        cube.transform.localPosition = new Vector3(0, -0.2f, -0.5f);
+        cube.AddComponent<BoxCollider>();
+        cube.AddComponent<Renderer>();
+        return stair;
+    }
+
+    static GameObject Enemy(string name)
+    {
+        GameObject enemy = Host.Prefab("Enemy");
+        GameObject body = Child(enemy, name);
+        // A trigger the ninja touches (turned off once touched), and a solid body that falls when kicked.
+        body.AddComponent<BoxCollider>().isTrigger = true;
+        body.AddComponent<BoxCollider>();
+        body.AddComponent<Rigidbody>().useGravity = false;
+        body.AddComponent<Renderer>();
+        return enemy;
+    }
+
+    static void Zone<T>(GameObject parent, Vector3 position) where T : MonoBehaviour
+    {
+        GameObject zone = Child(parent, typeof(T).Name);
+        zone.transform.localPosition = position;
+        zone.AddComponent<BoxCollider>().isTrigger = true;
+        zone.AddComponent<T>();
     }
 
     // "UnityAdsManager" with its helper, in both scenes.
     static GameObject Ads(GameObject popup)
     {
         UnityAdsHelper ads = new GameObject("UnityAdsManager").AddComponent<UnityAdsHelper>();
-        ads.click = Clip("click");
+        Clips(ads);
         ads.popupObj = popup;
         return popup;
     }
@@ -87,6 +184,7 @@ public static class Scenes
     {
         GameObject go = new GameObject(name);
         go.transform.parent = parent.transform;
+        go.transform.localPosition = Vector3.zero;
         go.SetActive(active);
         return go;
     }
@@ -105,8 +203,12 @@ public static class Scenes
         return button;
     }
 
-    static AudioClip Clip(string name)
+    // A blank placeholder clip for each sound field of the script.
+    static void Clips(MonoBehaviour script)
     {
-        return new AudioClip { name = name };
+        foreach (FieldInfo field in script.GetType().GetFields().Where(f => f.FieldType == typeof(AudioClip)))
+        {
+            field.SetValue(script, new AudioClip { name = field.Name });
+        }
     }
 }

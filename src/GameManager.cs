@@ -350,7 +350,7 @@ public class GameManager : MonoBehaviour {
         TweenPosition tp = TweenPosition.Begin(objCoin, 0.6f, new Vector3(190f, 480f, 0));
         tp.method = UITweener.Method.EaseIn;
         SingletonBase<AudioMgr>.Inst.PlaySfx(objCoin.transform.position, getCoin);
-        Destroy(objCoin, 0.6f);
+        StartCoroutine(ShowCoinUp_(objCoin));
     }
     public IEnumerator UpCoins(Transform col, int coinNum) {
         Vector3 startPoint = CUtil.GetScreenPos(col.position);

@@ -10,7 +10,7 @@ using System.Linq;
 namespace UnityEngine.Purchasing
 {
     public enum ProductType { Consumable, NonConsumable, Subscription }
-    public enum PurchaseProcessingResult { Complete, Pending }
+    public enum PurchaseProcessingResult { Complete }
     public enum PurchaseFailureReason { PaymentDeclined }
     public enum InitializationFailureReason { PurchasingUnavailable }
 

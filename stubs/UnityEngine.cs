@@ -74,6 +74,11 @@ namespace UnityEngine
             return (T)components.FirstOrDefault(c => c is T && !c.destroyed);
         }
 
+        public T[] GetComponents<T>() where T : Component
+        {
+            return components.OfType<T>().Where(c => !c.destroyed).ToArray();
+        }
+
         public T AddComponent<T>() where T : Component
         {
             T component = Activator.CreateInstance<T>();
@@ -237,7 +242,7 @@ namespace UnityEngine
     }
 
     public enum RuntimePlatform { OSXPlayer, IPhonePlayer, Android, LinuxPlayer }
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
     // The host sets platform and internetReachability.
     public static class Application

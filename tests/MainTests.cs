@@ -128,6 +128,12 @@ public class MainTests
     [Fact]
     public void PlaySpendsATicketAndIsOffWithNone()
     {
+        string full = DateTime.Now.AddHours(-1).ToString();
+        PlayerPrefs.SetString("GateTime", full);
+        Assert.StartsWith("InGame | score 0", Example.Command("play"));
+        Assert.Equal(4, PlayerPrefs.GetInt("GateNum"));
+        Assert.NotEqual(full, PlayerPrefs.GetString("GateTime"));
+
         PlayerPrefs.SetInt("GateNum", 0);
         PlayerPrefs.SetString("GateTime", DateTime.Now.ToString());
         Reload(BackHomeCase.SIMPLE);
