@@ -336,11 +336,11 @@ namespace UnityEngine
         public Transform transform { get { return other.transform; } }
     }
 
-    // A perspective camera looking along +z. Tags are not modelled: the main camera is the active
-    // one named "Main Camera", Unity's default name for it.
+    // A perspective camera looking along +z with Unity's default 60 degree field of view. Tags are
+    // not modelled: the main camera is the active one named "Main Camera", Unity's default name for it.
     public class Camera : Behaviour
     {
-        public float fieldOfView = 60f;
+        const float fieldOfView = 60f;
         public static Camera main
         {
             get { return Host.Objects().Where(go => go.name == "Main Camera").Select(go => go.GetComponent<Camera>()).FirstOrDefault(c => c != null); }
