@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -18,22 +19,27 @@ public static class Example
     // The intro's fly-in animation; when it ends the scene's animation calls FinishNinjaJump.
     const float FlyInTime = 4f;
     static float flyTime;
+    // The device's PlayerPrefs store, kept between launches.
+    public static readonly string SaveFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "NinjaStairs", "PlayerPrefs.txt");
 
     public static void Main()
     {
-        Start();
+        Start(SaveFile);
         Console.WriteLine(Status());
         string line;
         while (!Host.quit && (line = Console.ReadLine()) != null && line.Trim() != "quit")
         {
             if (line.Trim().Length > 0) Console.WriteLine(Command(line.Trim()));
+            PlayerPrefs.Save();
         }
+        PlayerPrefs.Save();
         if (Host.quit) Console.WriteLine("The game quit.");
     }
 
-    public static void Start()
+    // With no store the game starts from nothing, as on a first launch.
+    public static void Start(string store = null)
     {
-        Host.Reset();
+        Host.Reset(store);
         Host.scenes["Main"] = Scenes.BuildMain;
         Host.scenes["InGame"] = Scenes.BuildInGame;
         Application.platform = RuntimePlatform.Android;

@@ -41,6 +41,7 @@ public static class Scenes
         ui.upPanel = Child(root, "UpPanel");
         ui.coin2D = Host.Prefab("Coin2D");
         ui.coin2D.AddComponent<UISprite>();
+        Child(root, "Background").AddComponent<SetAspect>();
         ui.curtain = Child(root, "Curtain");
         ui.curtain.transform.localPosition = new Vector3(0, -1300, -300);
         Button(ui.curtain, "BtnNinja");
@@ -112,6 +113,7 @@ public static class Scenes
 
         // Background pieces, 3 by 3, that wrap by 15 sideways and 18 up.
         control.bgUnit = new GameObject("Background");
+        control.bgUnit.AddComponent<SetAspect2>();
         for (int i = 0; i < 9; i++)
         {
             GameObject piece = Child(control.bgUnit, "Bg" + i);

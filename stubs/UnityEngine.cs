@@ -5,6 +5,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
 using System.Linq;
 
 namespace UnityEngine
@@ -271,6 +273,25 @@ namespace UnityEngine
         public static void SetInt(string key, int value) { values[key] = value; }
         public static string GetString(string key) { return values.TryGetValue(key, out object v) && v is string s ? s : ""; }
         public static void SetString(string key, string value) { values[key] = value; }
+
+        // The device's store: one plain text file, a line a key (int or string, the key, the value,
+        // tab-separated). With no file named the values are kept in memory only.
+        internal static string file;
+        internal static void Load(string path)
+        {
+            file = path;
+            if (!File.Exists(path)) return;
+            foreach (string[] line in File.ReadAllLines(path).Select(l => l.Split('\t', 3)))
+            {
+                values[line[1]] = line[0] == "int" ? int.Parse(line[2], CultureInfo.InvariantCulture) : line[2];
+            }
+        }
+        public static void Save()
+        {
+            if (file == null) return;
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllLines(file, values.Select(v => (v.Value is int i ? "int\t" + v.Key + "\t" + i.ToString(CultureInfo.InvariantCulture) : "string\t" + v.Key + "\t" + v.Value)));
+        }
     }
 
     // Missing art is a blank placeholder: a texture named by its path.

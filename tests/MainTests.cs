@@ -33,6 +33,23 @@ public class MainTests
     }
 
     [Fact]
+    public void NextLaunchContinuesTheSavedGame()
+    {
+        string store = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString(), "PlayerPrefs.txt");
+        try
+        {
+            Example.Start(store);
+            Example.Command("ad");
+            string gateTime = PlayerPrefs.GetString("GateTime");
+            PlayerPrefs.Save();
+            Example.Start(store);
+            Assert.StartsWith("Main | high 0 | coins 10 | tickets 10 MAX", Example.Status());
+            Assert.Equal(gateTime, PlayerPrefs.GetString("GateTime"));
+        }
+        finally { System.IO.Directory.Delete(System.IO.Path.GetDirectoryName(store), true); }
+    }
+
+    [Fact]
     public void IntroFliesInUnlessComingBack()
     {
         Assert.True(UI.flyNinja.activeSelf && !UI.myNinja.activeSelf);
