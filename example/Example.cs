@@ -20,7 +20,7 @@ public static class Example
     const float FlyInTime = 4f;
     static float flyTime;
     // The device's PlayerPrefs store, kept between launches.
-    public static readonly string SaveFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "NinjaStairs", "PlayerPrefs.txt");
+    static readonly string SaveFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "NinjaStairs", "PlayerPrefs.txt");
 
     public static void Main()
     {

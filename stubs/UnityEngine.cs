@@ -290,7 +290,7 @@ namespace UnityEngine
         {
             if (file == null) return;
             Directory.CreateDirectory(Path.GetDirectoryName(file));
-            File.WriteAllLines(file, values.Select(v => (v.Value is int i ? "int\t" + v.Key + "\t" + i.ToString(CultureInfo.InvariantCulture) : "string\t" + v.Key + "\t" + v.Value)));
+            File.WriteAllLines(file, values.Select(v => string.Join("\t", v.Value is int ? "int" : "string", v.Key, Convert.ToString(v.Value, CultureInfo.InvariantCulture))));
         }
     }
 
