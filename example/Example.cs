@@ -179,6 +179,8 @@ public static class Example
             parts.Add("score " + gm.scoreLabel.text + " high " + gm.highScoreLabel.text);
             parts.Add("coins " + gm.coinLabel.text + " run " + gm.getCoinLabel.text);
             parts.Add("ring " + gm.timeCircle.fillAmount.ToString("0.00", CultureInfo.InvariantCulture) + " " + gm.gameState);
+            Quaternion turn = gm.player.transform.localRotation;
+            if (turn.z != 0) parts.Add("turned " + (2 * Math.Atan2(turn.z, turn.w) * 180 / Math.PI).ToString("0", CultureInfo.InvariantCulture));
             parts.Add("ahead " + Ahead());
             if (gm.topUI.transform.localPosition.y < -350)
             {

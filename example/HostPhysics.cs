@@ -4,9 +4,9 @@ using UnityEngine;
 
 // The physics Unity would run for this game, and no more. The ninja stands on the stair at its
 // place when its collider is solid and gets OnCollisionEnter with that stair's Cube; otherwise it
-// falls, as do bodies whose gravity is on. A trigger at the ninja's place and the ninja get
-// OnTriggerEnter with each other. Whatever goes below, left or right of the three triggers kept
-// around the standing ninja gets to TriggerBottom, TriggerLeft or TriggerRight.
+// falls, as do bodies whose gravity is on, and bodies spin about z. A trigger at the ninja's place
+// and the ninja get OnTriggerEnter with each other. Whatever goes below, left or right of the three
+// triggers kept around the standing ninja gets to TriggerBottom, TriggerLeft or TriggerRight.
 public static class HostPhysics
 {
     const float Gravity = 9.81f;
@@ -45,6 +45,12 @@ public static class HostPhysics
         {
             falling.velocity = falling.velocity - Vector3.up * Gravity * dt;
             falling.transform.position = falling.transform.position + falling.velocity * dt;
+        }
+        foreach (Rigidbody spinning in Host.Objects().Select(go => go.GetComponent<Rigidbody>()).Where(r => r != null && r.angularVelocity.z != 0).ToArray())
+        {
+            Quaternion q = spinning.transform.localRotation;
+            double angle = 2 * System.Math.Atan2(q.z, q.w) + spinning.angularVelocity.z * dt;
+            spinning.transform.localRotation = new Quaternion { z = (float)System.Math.Sin(angle / 2), w = (float)System.Math.Cos(angle / 2) };
         }
 
         Collider[] zones = { Zone("TriggerBottom"), Zone("TriggerLeft"), Zone("TriggerRight") };

@@ -411,6 +411,7 @@ public class GameManager : MonoBehaviour {
         gameState = GameState.READY;
         playerCollider.isTrigger = false;
         player.GetComponent<Rigidbody>().velocity = Vector3.zero;
+        player.GetComponent<Rigidbody>().angularVelocity = Vector3.zero;
         player.transform.localRotation = Quaternion.identity;
         player.transform.localPosition = SingletonBase<PublicValue>.Inst.currentCubePos;
     }

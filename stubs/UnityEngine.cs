@@ -125,7 +125,7 @@ namespace UnityEngine
         public static void print(object message) { Debug.Log(message); }
     }
 
-    // Rotation is carried but not simulated (nothing here spins): forward and right are the world axes.
+    // Rotation is carried, and the host turns it about z only: forward and right are the world axes.
     public class Transform : Component
     {
         internal readonly List<Transform> children = new List<Transform>();
@@ -332,13 +332,15 @@ namespace UnityEngine
         public void Play() { }
     }
 
-    // Velocity is moved by the host's physics; a force is one 0.02 s physics step on a 1 kg body.
+    // Velocity and spin are moved by the host's physics; a force or torque is one 0.02 s physics
+    // step on a 1 kg body of unit inertia.
     public class Rigidbody : Component
     {
         public Vector3 velocity;
+        public Vector3 angularVelocity;
         public bool useGravity = true;
         public void AddForce(Vector3 force) { velocity = velocity + force * 0.02f; }
-        public void AddTorque(Vector3 torque) { }
+        public void AddTorque(Vector3 torque) { angularVelocity = angularVelocity + torque * 0.02f; }
     }
 
     public class Collider : Component

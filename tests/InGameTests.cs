@@ -186,6 +186,7 @@ public class InGameTests
         Climb(31);
         StepOff();
         Assert.Contains("ring 0.00 READY", Example.Command("ok"));
+        Assert.DoesNotContain("turned", Example.Command("wait 1"));
         Assert.Equal(SingletonBase<PublicValue>.Inst.currentCubePos, Player.localPosition);
         Assert.False(Player.GetComponent<BoxCollider>().isTrigger);
         Climb(1);
