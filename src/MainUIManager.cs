@@ -98,7 +98,7 @@ public class MainUIManager : MonoBehaviour {
 			title.transform.localScale = Vector3.one;
 			if(PublicValue.Inst.backHomeCase==BackHomeCase.SIMPLE)
 			{
-				curtain.transform.localPosition = new Vector3(0,-333,0);
+				curtain.transform.localPosition = new Vector3(0,-330,0);
 			}
 			else if(PublicValue.Inst.backHomeCase == BackHomeCase.UPGRADE){
 				curtain.transform.localPosition = new Vector3(0,370,0);
@@ -181,7 +181,7 @@ public class MainUIManager : MonoBehaviour {
 			levelLabel.text = myPlayer.CharacterLevel.ToString();
 			levelCircle.fillAmount = myPlayer.ExpFillAmount();
 			if(levelCircle.fillAmount == 1){
-				levelLabel.color = new Color(165,0,0);
+				levelLabel.color = new Color(165/255f,0,0);
 				ShowLevelUpButton();
 			}else{
 				btnUpgrade.SetActive(false);

@@ -62,6 +62,9 @@ public class UIPlayerControl : MonoBehaviour {
 	
 	public void PressBtnUp()
 	{
+		if(GameManager.Instance.gameState == GameState.GAMEOVER) {
+			return;
+		}
 		SingletonBase<AudioMgr>.Inst.PlaySfx(playerTr.position, GameManager.Instance.moveFast);
 		SingletonBase<PublicValue>.Inst.isAttack = false;
 		MoveUpPlayer ();

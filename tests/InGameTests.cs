@@ -233,7 +233,7 @@ public class InGameTests
         Assert.Contains("InGame | score 0", Example.Command("replay"));
         Assert.Equal(3, PlayerPrefs.GetInt("GateNum"));
         StepOff();
-        Assert.Contains("curtain -333", Example.Command("home"));
+        Assert.Contains("curtain -330", Example.Command("home"));
         Example.Command("play");
         StepOff();
         Assert.Contains("curtain 370, info", Example.Command("upgrade"));

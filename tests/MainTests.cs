@@ -60,7 +60,7 @@ public class MainTests
 
         Reload(BackHomeCase.SIMPLE);
         Assert.True(!UI.flyNinja.activeSelf && UI.myNinja.activeSelf && !UI.ninjaInfo.activeSelf);
-        Assert.Equal((-333f, 1f), (UI.curtain.transform.localPosition.y, UI.title.transform.localScale.x));
+        Assert.Equal((-330f, 1f), (UI.curtain.transform.localPosition.y, UI.title.transform.localScale.x));
         Reload(BackHomeCase.UPGRADE);
         Assert.True(UI.ninjaInfo.activeSelf);
         Assert.Equal(370f, UI.curtain.transform.localPosition.y);
