@@ -46,7 +46,7 @@ public static class HostPhysics
             falling.velocity = falling.velocity - Vector3.up * Gravity * dt;
             falling.transform.position = falling.transform.position + falling.velocity * dt;
         }
-        foreach (Rigidbody spinning in Host.Objects().Select(go => go.GetComponent<Rigidbody>()).Where(r => r != null && r.angularVelocity.z != 0).ToArray())
+        foreach (Rigidbody spinning in Host.Objects().Select(go => go.GetComponent<Rigidbody>()).Where(r => r != null && r.angularVelocity.z != 0))
         {
             Quaternion q = spinning.transform.localRotation;
             double angle = 2 * System.Math.Atan2(q.z, q.w) + spinning.angularVelocity.z * dt;
