@@ -137,14 +137,14 @@ public class GameManager : MonoBehaviour {
         // every frame.
         if (timeCircle.fillAmount > 0.5f && !isShakeCaution) {
             isShakeCaution = true;
-            ShakeDadami(0.2f);
+            ShakeCube(0.2f);
         } else if (timeCircle.fillAmount <= 0.5f && isShakeCaution) {
             isShakeCaution = false;
         }
 
         if (timeCircle.fillAmount > 0.75f && !isTimeCaution) {
             isTimeCaution = true;
-            ShakeDadami(0.06f);            
+            ShakeCube(0.06f);            
             TimeCaution(true);
         } else if (timeCircle.fillAmount <= 0.75f && isTimeCaution) {
             isTimeCaution = false;            
@@ -169,7 +169,7 @@ public class GameManager : MonoBehaviour {
     /// less moves 0.04. PingPong keeps the cube swinging between its start and that offset until
     /// another tween replaces it.
     /// </summary>
-    void ShakeDadami(float duration) {
+    void ShakeCube(float duration) {
         float x;
         if(duration > 0.15f) {
             x = 0.02f;
@@ -311,7 +311,7 @@ public class GameManager : MonoBehaviour {
     }
 
     public void GameOverUI() {
-        CaculateLevel();
+        CalculateLevel();
         // With no gates left, the replay button stays disabled.
         if(PlayerPrefs.GetInt("GateNum") == 0) {
             btnReplay.isEnabled = false;
@@ -323,7 +323,7 @@ public class GameManager : MonoBehaviour {
         SingletonBase<AudioMgr>.Inst.PlaySfx(topUI.transform.position, Instance.curtainDown);
     }
 
-    void CaculateLevel() {
+    void CalculateLevel() {
         myPlayer.SetPlayer();
         if (myPlayer.CharacterLevel < 10) {           
             levelLabel.text = myPlayer.CharacterLevel.ToString();

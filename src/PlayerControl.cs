@@ -175,8 +175,8 @@ public class PlayerControl : MonoBehaviour
         // The sign of the x scale mirrors the splat. Over 1 s it grows to 3x, fades, and slides 2
         // units opposite to direction. Destroy then removes it at the same moment.
         blood.transform.localScale = new Vector3(direction, 1, 1);
-        var tc = TweenScale.Begin(blood, 1f, new Vector3(3 * direction, 1f, 1f));
-        tc.method = UITweener.Method.EaseOut;
+        var ts = TweenScale.Begin(blood, 1f, new Vector3(3 * direction, 1f, 1f));
+        ts.method = UITweener.Method.EaseOut;
         TweenAlpha.Begin(child, 1, 0);
         Vector3 des = transform.localPosition + Vector3.left * 2 * direction;
         var bt = TweenPosition.Begin(blood, 1f, des);
