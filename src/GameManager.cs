@@ -92,7 +92,7 @@ public class GameManager : MonoBehaviour {
         // The Android back key opens the in-game back popup instead of quitting.
         if (Application.platform == RuntimePlatform.Android && Input.GetKeyUp(KeyCode.Escape)) {
             SingletonBase<PublicValue>.Inst.popupState = PopupState.BACKBUTTONINGAME;
-            GameObject temp = NGUITools.AddChild(UIRoot.gameObject, popupObj);
+            NGUITools.AddChild(UIRoot.gameObject, popupObj);
         }
         
         if (gameState == GameState.PLAY) {
@@ -205,7 +205,7 @@ public class GameManager : MonoBehaviour {
             pos = pos - Vector3.right * 1;
             isRightDirStair = false;
         }
-        GameObject obj = Instantiate(stairPrefab, pos, Quaternion.identity) as GameObject;
+        GameObject obj = Instantiate(stairPrefab, pos, Quaternion.identity);
         stairCount++;
         obj.name = "Stair" + stairCount;
         obj.transform.parent = stairs.transform;
@@ -231,9 +231,9 @@ public class GameManager : MonoBehaviour {
         // Random.Range(0, 100) gives 0 to 99, and the test uses less-than-or-equal, so a
         // GoldEnemyChance of N gives N+1 chances in 100.
         if(Random.Range(0, 100) <= SingletonBase<TableValue>.Inst.GoldEnemyChance()) {
-            objEnemy = Instantiate(enemyGoldPrefab, pos, Quaternion.identity) as GameObject;
+            objEnemy = Instantiate(enemyGoldPrefab, pos, Quaternion.identity);
         } else {
-            objEnemy = Instantiate(enemyPrefab, pos, Quaternion.identity) as GameObject;
+            objEnemy = Instantiate(enemyPrefab, pos, Quaternion.identity);
         }
         // The enemy prefab is mirrored on left-running stairs so it faces along the path.
         if(!isRightDirStair) {
@@ -241,7 +241,7 @@ public class GameManager : MonoBehaviour {
         }
     }
     void CreateCoin(Vector3 pos) {
-        GameObject obj = Instantiate(coinPrefab, pos, Quaternion.identity) as GameObject;
+        Instantiate(coinPrefab, pos, Quaternion.identity);
     }
 
     /// <summary>
@@ -428,22 +428,22 @@ public class GameManager : MonoBehaviour {
     
     public void RebornPopup() {        
         SingletonBase<PublicValue>.Inst.popupState = PopupState.REBORN;
-        GameObject temp = NGUITools.AddChild(UIRoot.gameObject, popupObj);
+        NGUITools.AddChild(UIRoot.gameObject, popupObj);
     }
     public void DoubleCoinPopup() {
         SingletonBase<PublicValue>.Inst.popupState = PopupState.DOUBLECOIN;
-        GameObject temp = NGUITools.AddChild(UIRoot.gameObject, popupObj);
+        NGUITools.AddChild(UIRoot.gameObject, popupObj);
     }
     public void ConnectErrorPopup() {
         SingletonBase<PublicValue>.Inst.popupState = PopupState.CONNECTERROR;
-        GameObject temp = NGUITools.AddChild(UIRoot.gameObject, popupObj);
+        NGUITools.AddChild(UIRoot.gameObject, popupObj);
     }
     public void Adfailed() {
         SingletonBase<PublicValue>.Inst.popupState = PopupState.ADFAILED;
-        GameObject temp = NGUITools.AddChild(UIRoot.gameObject, popupObj);
+        NGUITools.AddChild(UIRoot.gameObject, popupObj);
     }
     public void PopupOutOfAds() {
         SingletonBase<PublicValue>.Inst.popupState = PopupState.OUTOFADS;
-        GameObject temp = NGUITools.AddChild(UIRoot.gameObject, popupObj);
+        NGUITools.AddChild(UIRoot.gameObject, popupObj);
     }
 }

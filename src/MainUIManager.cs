@@ -428,7 +428,7 @@ public class MainUIManager : MonoBehaviour {
 		}
 		else{
 			PublicValue.Inst.popupState = PopupState.NEEDCOIN;
-			GameObject popup = NGUITools.AddChild(this.gameObject, popupObj);
+			NGUITools.AddChild(this.gameObject, popupObj);
 		}
 	}
 
@@ -533,12 +533,12 @@ public class MainUIManager : MonoBehaviour {
 
 	public void ConnectErrorPopup(){
 		PublicValue.Inst.popupState = PopupState.CONNECTERROR;
-		GameObject popup = NGUITools.AddChild(this.gameObject, popupObj);
+		NGUITools.AddChild(this.gameObject, popupObj);
 	}
 
 	public void Adfailed(){
 		PublicValue.Inst.popupState = PopupState.ADFAILED;
-		GameObject popup = NGUITools.AddChild(this.gameObject, popupObj);
+		NGUITools.AddChild(this.gameObject, popupObj);
 	}
 
 	void Update(){
@@ -546,13 +546,13 @@ public class MainUIManager : MonoBehaviour {
 		if (Application.platform == RuntimePlatform.Android) {
 			if(Input.GetKeyUp(KeyCode.Escape)){
 				PublicValue.Inst.popupState = PopupState.BACKBUTTONMAIN;
-				GameObject popup = NGUITools.AddChild(this.gameObject, popupObj);
+				NGUITools.AddChild(this.gameObject, popupObj);
 			}
 		}
 	}
 
 	public void PopupOutOfAds(){
 		PublicValue.Inst.popupState = PopupState.OUTOFADS;
-		GameObject popup = NGUITools.AddChild(this.gameObject, popupObj);
+		NGUITools.AddChild(this.gameObject, popupObj);
 	}
 }

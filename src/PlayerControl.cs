@@ -165,9 +165,7 @@ public class PlayerControl : MonoBehaviour
             direction = -SingletonBase<PublicValue>.Inst.playerDirection;
         }
 
-        GameObject blood;
-
-        blood = Instantiate(bloodPrefab, transform.parent) as GameObject;
+        GameObject blood = Instantiate(bloodPrefab, transform.parent);
         var child = blood.transform.FindChild("BloodQuad").gameObject;
         // Range(0, 4) picks 0 to 3, so bloods needs at least four materials.
         child.GetComponent<Renderer>().sharedMaterial = bloods[UnityEngine.Random.Range(0, 4)];

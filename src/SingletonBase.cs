@@ -54,7 +54,7 @@ public class SingletonBase<T> : MonoBehaviour where T : MonoBehaviour
 
         // This is reached only when T is newly added, because an existing T returns earlier.
         DontDestroyOnLoad(go);
-        return go.AddComponent<T>() as T;
+        return go.AddComponent<T>();
     }
 
     protected virtual void OnDestroy() {

@@ -25,7 +25,7 @@ public class UIPlayerControl : MonoBehaviour {
 
 	void Start() {
 		myPlayer = new CPlayer();
-		Texture ninjaText = (Texture)Resources.Load("Ninja/" + myPlayer.CharacterName + "0") as Texture;
+		Texture ninjaText = Resources.Load("Ninja/" + myPlayer.CharacterName + "0") as Texture;
 		Transform QuadTr = playerTr.FindChild("Quad");
 		QuadTr.GetComponent<Renderer>().material.mainTexture = ninjaText;
 	}
@@ -115,7 +115,7 @@ public class UIPlayerControl : MonoBehaviour {
 				ranNinjaNum = 0;
 			}
 
-			Texture ninjaText = (Texture)Resources.Load("Ninja/" + myPlayer.CharacterName + ranNinjaNum) as Texture;
+			Texture ninjaText = Resources.Load("Ninja/" + myPlayer.CharacterName + ranNinjaNum) as Texture;
 			Transform QuadTr = playerTr.FindChild("Quad");
 			QuadTr.GetComponent<Renderer>().material.mainTexture = ninjaText;
 		}
@@ -124,7 +124,7 @@ public class UIPlayerControl : MonoBehaviour {
 		
 		// The fall sprite shows only for a miss-kick game over, not for an enemy hit.
 		if(GameManager.Instance.gameState == GameState.GAMEOVER && !SingletonBase<PublicValue>.Inst.isAttackedFromEnemy) {
-			Texture ninjaText = (Texture)Resources.Load("Ninja/" + myPlayer.CharacterName + "_fall") as Texture;
+			Texture ninjaText = Resources.Load("Ninja/" + myPlayer.CharacterName + "_fall") as Texture;
 			Transform QuadTr = playerTr.FindChild("Quad");
 			QuadTr.GetComponent<Renderer>().material.mainTexture = ninjaText;
 		}
@@ -183,12 +183,12 @@ public class UIPlayerControl : MonoBehaviour {
 		{
 			// Step sprites are "<name><0..2>_" and kick sprites "<name><0..1>_attack".
 			randNum = randomNinjaNum(3);
-			ninjaText = (Texture)Resources.Load("Ninja/" + myPlayer.CharacterName + randNum + "_") as Texture;
+			ninjaText = Resources.Load("Ninja/" + myPlayer.CharacterName + randNum + "_") as Texture;
 		}
 		else
 		{
 			randNum = randomNinjaNum(2);
-			ninjaText = (Texture)Resources.Load("Ninja/" + myPlayer.CharacterName + randNum + "_attack") as Texture;
+			ninjaText = Resources.Load("Ninja/" + myPlayer.CharacterName + randNum + "_attack") as Texture;
 		}
 		
 		
