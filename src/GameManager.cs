@@ -78,7 +78,7 @@ public class GameManager : MonoBehaviour {
         SingletonBase<PublicValue>.Inst.isAttackedFromEnemy = false;
         highScoreLabel.text = PlayerPrefs.GetInt("HighScore").ToString();
         playerCollider = player.GetComponent<BoxCollider>();
-        lastStairPos = new Vector3(0, 0, 0);
+        lastStairPos = Vector3.zero;
         // Eighteen stairs are built one unit apart vertically before the state becomes PLAY.
         for (int i = 0; i < 18; i++) {
             FirstCreateStair(lastStairPos + Vector3.up * 1f);

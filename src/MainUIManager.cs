@@ -129,14 +129,14 @@ public class MainUIManager : MonoBehaviour {
 		PlayerPrefs.SetInt("HighScore", 0);
 		PlayerPrefs.SetInt("CharacterID" , 0);
 		PlayerPrefs.SetInt("CoinNum", 10);
-		for(int i=0;i<4;i++){
+		for(int i=0;i<PublicValue.ninjaKindCount;i++){
 			PlayerPrefs.SetInt("Level"+i,0);
 			PlayerPrefs.SetInt("Exp"+i, 0);
 		}
 		PlayerPrefs.SetInt("Character1Unlock", 0);
 		PlayerPrefs.SetInt("Character2Unlock", 0);
 		PlayerPrefs.SetInt("Character3Unlock", 0);
-		PlayerPrefs.SetInt("GateNum",5);
+		PlayerPrefs.SetInt("GateNum",PublicValue.maxGateNum);
 		PlayerPrefs.SetString("GateTime",System.DateTime.Now.ToString());
 	}
 
@@ -281,7 +281,7 @@ public class MainUIManager : MonoBehaviour {
 
 		// The sprite fades to black over 1 s, then resets, and a bright copy fades out over it to
 		// give the level-up flash.
-		TweenColor tc = TweenColor.Begin(myNinja, 1.0f, new Color(0,0,0));
+		TweenColor tc = TweenColor.Begin(myNinja, 1.0f, Color.black);
 		tc.Play();
 		yield return new WaitForSeconds(1);
 		tc.ResetToBeginning();
