@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The InGame scene's jobs, from "play" on the Main scene, through the example host.
+// What the InGame scene does, from "play" on the Main scene, through the example host.
 public class InGameTests
 {
     public InGameTests()

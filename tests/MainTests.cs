@@ -5,7 +5,7 @@ using UnityEngine.Purchasing;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// The Main scene's jobs, run through the example host as a player would.
+// What the Main scene does, run through the example host as a player would.
 public class MainTests
 {
     public MainTests() { Example.Start(); }
